@@ -39,9 +39,9 @@ public class iTween : MonoBehaviour
 
 	private static iTween Add( GameObject target, eKind eTweenKind, float fTime )
 	{
-		foreach ( iTween objOld in target.GetComponentsInChildren<iTween>() )
+		foreach ( Component objOld in target.m_listComponents )
 		{
-			if ( objOld.gameObject == target && objOld.m_eKind == eTweenKind )
+			if ( objOld is iTween && ( (iTween)objOld ).m_eKind == eTweenKind )
 				Destroy( objOld );
 		}
 		iTween objTween = target.AddComponent<iTween>();

@@ -154,9 +154,9 @@ namespace UnityEngine
 				Host.Wake( this );
 		}
 
-		public T AddComponent<T>() where T : Component, new()
+		public T AddComponent<T>() where T : Component
 		{
-			T objComponent = new T();
+			T objComponent = Activator.CreateInstance<T>();
 			objComponent.m_objGameObject = this;
 			m_listComponents.Add( objComponent );
 			if ( objComponent is MonoBehaviour && !m_bPrefab && activeInHierarchy )
