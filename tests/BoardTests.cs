@@ -73,7 +73,7 @@ public class BoardTests : SceneTest
 
 		Do( "hover " + x2 + " " + y2 );
 		Assert.Equal( v3Position.y, objBox.transform.position.y );
-		Assert.Equal( Vector3.one.ToString(), objBox.transform.localScale.ToString() );
+		Assert.Equal( Vector3.one, objBox.transform.localScale );
 	}
 
 	[Fact]
@@ -174,8 +174,8 @@ public class BoardTests : SceneTest
 	[Fact]
 	public void ARoundGoesOnWhileBombsAndAllowanceRemain()
 	{
-		// two allowed, bombs left: input comes back
-		StartRound( s => s.creator.bombsUntilGameOver = 2 );
+		// two allowed, a bomb left out of range: input comes back
+		StartRound( s => s.creator.bombsUntilGameOver = 2, () => Cells( Game.eNodeTypes.Bomb ).Any( b => Math.Abs( b.x - Cells( Game.eNodeTypes.Bomb )[0].x ) > 1 || Math.Abs( b.y - Cells( Game.eNodeTypes.Bomb )[0].y ) > 1 ) );
 		(int x, int y) = Cells( Game.eNodeTypes.Bomb )[0];
 		Do( "open " + x + " " + y );
 		Do( "wait 3" );
