@@ -58,7 +58,7 @@ public class MenuTests : SceneTest
 	{
 		StartRound();
 		GameObject objExplosion = (GameObject)Object.Instantiate( scene.explosion );
-		ParticleSystem[] aobjParts = objExplosion.GetComponent<Transform>().GetComponentsInChildren<ParticleSystem>();
+		ParticleSystem[] aobjParts = objExplosion.transform.GetComponentsInChildren<ParticleSystem>();
 		Assert.All( aobjParts, objPart => Assert.False( objPart.enableEmission ) );
 		Host.Frame();
 		Host.Frame();

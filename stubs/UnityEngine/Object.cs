@@ -64,11 +64,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return m_objGameObject.renderer; } }
 		public ParticleSystem particleSystem { get { return m_objGameObject.GetComponent<ParticleSystem>(); } }
 
-		public T GetComponent<T>() where T : Component
-		{
-			return m_objGameObject.GetComponent<T>();
-		}
-
 		// This object's components of type T, then its children's, depth first.
 		public T[] GetComponentsInChildren<T>() where T : Component
 		{
