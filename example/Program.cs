@@ -208,6 +208,8 @@ public class ExampleScene
 		}
 		Game objGame = MonoSingleton<Game>.instance;
 		uint uiBombs = objGame.Grid.NodeTypes == null ? 0 : objGame.Grid.TypeCount[Game.eNodeTypes.Bomb];
+		if ( m_objHovered != null )
+			listLines.Add( "mouse on " + m_objHovered.name + " " + m_objHovered.transform.position + " scale " + m_objHovered.transform.localScale );
 		return strBoard + "input allowed: " + objGame.InputAllowed + ", bombs until game over: " + objGame.BombsUntilGameOver + ", bombs on grid: " + uiBombs + "\n" + string.Join( "\n", listLines );
 	}
 
