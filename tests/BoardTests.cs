@@ -100,7 +100,7 @@ public class BoardTests : SceneTest
 		foreach ( (int x, int y) in Cells( Game.eNodeTypes.None ) )
 			Do( "open " + x + " " + y );
 		foreach ( (int x, int y) in Cells( Game.eNodeTypes.None ) )
-			Assert.Equal( BombsAround( x, y ) == 0 ? "" : BombsAround( x, y ).ToString(), NumberAt( x, y ).GetComponent<TextMesh>().text );
+			AssertShowsBombsAround( x, y );
 
 		// after "destroyed" a grid change is no longer followed
 		(int x1, int y1) = Cells( Game.eNodeTypes.None ).First( cell => BombsAround( cell.x, cell.y ) > 0 );
@@ -150,7 +150,7 @@ public class BoardTests : SceneTest
 		Assert.Null( scene.FindBox( x2, y2 ) );
 		Assert.Equal( Game.eNodeTypes.None, TypeAt( x2, y2 ) );
 		foreach ( (int ex, int ey) in empties.Append( (nx, ny) ) )
-			Assert.Equal( BombsAround( ex, ey ) == 0 ? "" : BombsAround( ex, ey ).ToString(), NumberAt( ex, ey ).GetComponent<TextMesh>().text );
+			AssertShowsBombsAround( ex, ey );
 		Assert.True( BombsAround( nx, ny ) < uiBefore );
 	}
 

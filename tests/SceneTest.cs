@@ -82,6 +82,12 @@ public abstract class SceneTest
 		return game.Grid.NodeTypesAround( Game.eNodeTypes.Bomb, new Vector2( iX, iY ) );
 	}
 
+	// The opened number at the cell shows the bombs around it, blank for none.
+	protected static void AssertShowsBombsAround( int iX, int iY )
+	{
+		Assert.Equal( BombsAround( iX, iY ) == 0 ? "" : BombsAround( iX, iY ).ToString(), NumberAt( iX, iY ).GetComponent<TextMesh>().text );
+	}
+
 	protected void Do( string strCommand )
 	{
 		Assert.Null( scene.Execute( strCommand ) );
