@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Grid object that listens for "LevelStatus" and removes itself when it gets a "destroyed"
@@ -115,9 +116,9 @@ public class BaseGridObject : MonoBehaviour {
             strVector2 = strVector2.Remove(iPos, 1);
         }
         string strVal = strVector2.Substring(0, strVector2.IndexOf(','));
-        res.x = (float) double.Parse(strVal);
+        res.x = (float) double.Parse(strVal, CultureInfo.InvariantCulture);
         strVal = strVector2.Substring(strVector2.IndexOf(',') + 1);
-        res.y = (float) double.Parse(strVal);
+        res.y = (float) double.Parse(strVal, CultureInfo.InvariantCulture);
         return res;
     }
 

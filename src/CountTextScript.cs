@@ -70,6 +70,7 @@ public class CountTextScript : BaseGridObject
 		if ( MonoSingleton<EventManager>.instance != null )
 		{
 			MonoSingleton<EventManager>.instance.Unregister( ProcessEvent, "Game" );
+			MonoSingleton<EventManager>.instance.Unregister( ProcessEvent, "LevelStatus" );
 		}
 	}
 

@@ -99,7 +99,7 @@ public class LevelCreatorScript : MonoBehaviour
 			FillBoard( iNumberOfBlocks, Game.eNodeTypes.Block );
 
 			// add bombs
-			int iNumberOfBombs = Random.Range( minBombs, maxBombs );
+			int iNumberOfBombs = Random.Range( minBombs, maxBombs + 1 );
 			FillBoard( iNumberOfBombs, Game.eNodeTypes.Bomb );
 
 			// Give the memory to the Grid

@@ -64,6 +64,10 @@ public class ShowBomb : MonoBehaviour
 
 	private void OnDestroy()
 	{
-
+		// Unregister Events
+		if ( MonoSingleton<EventManager>.instance != null )
+		{
+			MonoSingleton<EventManager>.instance.Unregister( ProcessEvent, "MainMenu" );
+		}
 	}
 }

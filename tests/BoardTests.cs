@@ -18,7 +18,7 @@ public class BoardTests : SceneTest
 		Host.Run( 0.5f );
 
 		Assert.Equal( new[] { "LevelFlow/gridPrepared", "Game/gridchange", "LevelStatus/Ready" }, events );
-		Assert.InRange( game.Grid.TypeCount[Game.eNodeTypes.Bomb], 3u, 4u );
+		Assert.InRange( game.Grid.TypeCount[Game.eNodeTypes.Bomb], 3u, 5u );
 		Assert.InRange( game.Grid.TypeCount[Game.eNodeTypes.Block], 2u, 3u );
 		Assert.Equal( 1u, game.BombsUntilGameOver );
 		Assert.True( game.InputAllowed );
@@ -26,6 +26,9 @@ public class BoardTests : SceneTest
 		Assert.Equal( (int)game.Grid.TypeCount[Game.eNodeTypes.Block], Named( "Block(Clone)" ).Count );
 		foreach ( (int x, int y) in Cells( Game.eNodeTypes.Bomb ).Concat( Cells( Game.eNodeTypes.None ) ) )
 			Assert.NotNull( scene.FindBox( x, y ) );
+
+		// maxBombs itself is reached
+		StartRound( null, () => game.Grid.TypeCount[Game.eNodeTypes.Bomb] == 5u );
 	}
 
 	[Fact]
@@ -184,7 +187,7 @@ public class BoardTests : SceneTest
 		Assert.True( GridObjectCount() > 20 );
 
 		// two allowed, but the only bomb is gone: the round ends
-		StartRound( s => { s.creator.bombsUntilGameOver = 2; s.creator.minBombs = 1; s.creator.maxBombs = 2; } );
+		StartRound( s => { s.creator.bombsUntilGameOver = 2; s.creator.minBombs = 1; s.creator.maxBombs = 1; } );
 		(x, y) = Cells( Game.eNodeTypes.Bomb )[0];
 		Do( "open " + x + " " + y );
 		Do( "wait 2" );
@@ -219,6 +222,6 @@ public class BoardTests : SceneTest
 	{
 		StartRound( s => { s.creator.minBlocks = 30; s.creator.maxBlocks = 31; } );
 		Assert.Equal( 0u, game.Grid.TypeCount[Game.eNodeTypes.Block] );
-		Assert.InRange( game.Grid.TypeCount[Game.eNodeTypes.Bomb], 3u, 4u );
+		Assert.InRange( game.Grid.TypeCount[Game.eNodeTypes.Bomb], 3u, 5u );
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -95,5 +96,18 @@ public class RulesTests
 		Assert.Equal( new Vector2( 3, 4 ), objGridObject.Location );
 		objGridObject.Initialize( new Dictionary<string, string>() );
 		Assert.Equal( new Vector2( 3, 4 ), objGridObject.Location );
+
+		// a locale with a decimal comma reads them the same
+		CultureInfo objCulture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
+			objGridObject.Initialize( new Dictionary<string, string> { { "Loc", new Vector2( 2, 5 ).ToString() } } );
+			Assert.Equal( new Vector2( 2, 5 ), objGridObject.Location );
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = objCulture;
+		}
 	}
 }
