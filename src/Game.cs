@@ -69,15 +69,15 @@ public class Game : MonoSingleton<Game>  {
         /// Counts matches in the 3x3 block around the position, including the centre cell. Cells
         /// off the grid are skipped, so at (0,0) only four cells are checked.
         /// </summary>
-        public uint NodeTypesAround(eNodeTypes eType, Vector2 vsPosition)
+        public uint NodeTypesAround(eNodeTypes eType, Vector2 v2Position)
         {
             uint uiCount = 0;
             for (int i = -1; i <= 1; ++i)
             {
                 for (int j = -1; j <= 1; ++j)
                 {
-                    int iX = i + (int)vsPosition.x;
-                    int iY = j + (int)vsPosition.y;
+                    int iX = i + (int)v2Position.x;
+                    int iY = j + (int)v2Position.y;
                     if (iX >= 0 && iX < m_eNodeTypes.Length && iY >= 0 && iY < m_eNodeTypes[iX].Length && m_eNodeTypes[iX][iY] == eType)
                     {
                         uiCount++;
